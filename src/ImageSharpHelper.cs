@@ -255,7 +255,7 @@ public class ImageSharpHelper : ImageConversionHelper
                 return new JpegEncoder()
                 {
                     Quality = (int)(quality ?? ImageQuality.Normal),
-                    ColorType = JpegEncodingColor.Rgb
+                    ColorType = JpegColorType.Rgb
 
                 };
             case eMimeType.GIF:
