@@ -84,16 +84,16 @@ public class ImageSharpHelper : ImageConversionHelper
     /// <param name="height"></param>
     public virtual void ScaleMaximum(ImageSharpContainer image, int? width, int? height)
     {
+        image.CurrentImage.Mutate(c => c.AutoOrient());
+
         // Example: 4000x3000 into 200x200 gives max(20, 15) = 20, so the result is 200x150 and
         // fits inside the box.
         var scale = DetermineMaximumScaling(image, width, height);
 
-        // Width and Height are read before AutoOrient runs in the Mutate below.
-        var x = ((int)image.Width / scale);
-        var y = ((int)image.Height / scale);
+        var x = MathF.Round(image.Width / scale);
+        var y = MathF.Round(image.Height / scale);
 
         image.CurrentImage.Mutate(c => c
-            .AutoOrient()
             .Resize((int)x, (int)y));
     }
 
@@ -106,6 +106,8 @@ public class ImageSharpHelper : ImageConversionHelper
     /// <param name="gravity"></param>
     public virtual void ScaleCropped(ImageSharpContainer image, int? width, int? height, ImageGravity? gravity)
     {
+        image.CurrentImage.Mutate(c => c.AutoOrient());
+
         // A missing side defaults to the source size, so the crop box always has both dimensions.
         if (width is null)
         {
@@ -118,15 +120,15 @@ public class ImageSharpHelper : ImageConversionHelper
         }
 
         // Scales so the image covers the whole box. Example: 4000x3000 to 200x200 gives scale 15,
-        // resized to 266x200 (the cast truncates 266.67).
+        // resized to 267x200 (266.67 rounded).
         var scale = DetermineMinimumScaling(image, width, height);
 
-        var x = ((int)image.Width / scale);
-        var y = ((int)image.Height / scale);
+        var x = MathF.Round(image.Width / scale);
+        var y = MathF.Round(image.Height / scale);
 
 
         var crop = new SixLabors.ImageSharp.Rectangle();
-        // Offsets are in resized-image coordinates. With the example above, Center gives X = 133 -
+        // Offsets are in resized-image coordinates. With the example above, Center gives X = 133.5 -
         // 100 = 33 and Y = 0. North and South keep X centred, and East and West keep Y centred.
         crop = (gravity ?? ImageGravity.Center) switch
         {
@@ -164,7 +166,6 @@ public class ImageSharpHelper : ImageConversionHelper
 
         // The crop runs after the resize, so the rectangle must lie within the x by y result.
         image.CurrentImage.Mutate(c => c
-            .AutoOrient()
            .Resize((int)x, (int)y)
            .Crop(crop));
     }
@@ -177,15 +178,16 @@ public class ImageSharpHelper : ImageConversionHelper
     /// <param name="height"></param>
     public virtual void ScaleMinimum(ImageSharpContainer image, int? width, int? height)
     {
+        image.CurrentImage.Mutate(c => c.AutoOrient());
+
         // Covers the box rather than fitting inside it. The result can exceed the requested size
-        // on one side. Example: 4000x3000 at 200x200 gives 266x200.
+        // on one side. Example: 4000x3000 at 200x200 gives 267x200.
         var scale = DetermineMinimumScaling(image, width, height);
 
-        var x = ((int)image.Width / scale);
-        var y = ((int)image.Height / scale);
+        var x = MathF.Round(image.Width / scale);
+        var y = MathF.Round(image.Height / scale);
 
         image.CurrentImage.Mutate(c => c
-            .AutoOrient()
             .Resize((int)x, (int)y));
     }
 

@@ -22,7 +22,12 @@ public class ImageSharpHelperTests : TempImages
     [InlineData(400, 300, 0, ThumbnailScaling.Minimum, 100, 100, 133, 100)]
     [InlineData(400, 300, 0, ThumbnailScaling.Maximum, 100, null, 100, 75)]
     [InlineData(400, 300, 0, ThumbnailScaling.Minimum, null, 150, 200, 150)]
-    public void ResizeImage_ScalesAndDropsExif(int sourceWidth, int sourceHeight, ushort orientation, ThumbnailScaling scaling, int? width, int? height, int expectedWidth, int expectedHeight)
+    [InlineData(640, 480, 0, ThumbnailScaling.Maximum, 200, 100, 133, 100)]
+    [InlineData(120, 127, 0, ThumbnailScaling.CenterCropped, 100, 100, 100, 100)]
+    [InlineData(400, 300, 6, ThumbnailScaling.Maximum, 200, 200, 150, 200)]
+    [InlineData(400, 300, 6, ThumbnailScaling.Minimum, 100, 100, 100, 133)]
+    [InlineData(400, 300, 6, ThumbnailScaling.CenterCropped, 150, null, 150, 400)]
+    public void ResizeImage_ScalesOrientedImageAndDropsExif(int sourceWidth, int sourceHeight, ushort orientation, ThumbnailScaling scaling, int? width, int? height, int expectedWidth, int expectedHeight)
     {
         var destination = InFolder("thumb.png");
 
