@@ -68,11 +68,12 @@ public class ImageSharpHelperTests : TempImages
     [Fact]
     public void ResizeImage_WithoutSizeReturnsFalseAndWithUnknownScalingThrows()
     {
+        var source = Source(40, 30);
         var destination = InFolder("thumb.png");
 
-        Assert.False(helper.ResizeImage(Source(40, 30), Type(eMimeType.PNG), ThumbnailScaling.Maximum, null, null, null, destination));
+        Assert.False(helper.ResizeImage(source, Type(eMimeType.PNG), ThumbnailScaling.Maximum, null, null, null, destination));
         Assert.False(destination.Exists);
-        Assert.Throws<NotImplementedException>(() => helper.ResizeImage(Source(40, 30), Type(eMimeType.PNG), (ThumbnailScaling)9, 10, 10, null, destination));
+        Assert.Throws<NotImplementedException>(() => helper.ResizeImage(source, Type(eMimeType.PNG), (ThumbnailScaling)9, 10, 10, null, destination));
     }
 
     [Fact]
@@ -138,11 +139,12 @@ public class ImageSharpHelperTests : TempImages
     [Fact]
     public void JpegQuality_IsNormalUnlessGivenAndHighInCropArea()
     {
+        var source = Source(40, 30);
         var converted = InFolder("converted.jpg");
         var cropped = InFolder("crop.jpg");
 
-        helper.Convert(Source(40, 30), new ImageConvertSettings { DestinationFileType = Type(eMimeType.JPEG) }, converted);
-        helper.CropArea(Source(40, 30), Type(eMimeType.JPEG), cropped, new CropSettings { X = 0, Y = 0, Width = 10, Height = 10 });
+        helper.Convert(source, new ImageConvertSettings { DestinationFileType = Type(eMimeType.JPEG) }, converted);
+        helper.CropArea(source, Type(eMimeType.JPEG), cropped, new CropSettings { X = 0, Y = 0, Width = 10, Height = 10 });
 
         using var normal = Image.Load(converted.FullName);
         using var high = Image.Load(cropped.FullName);
