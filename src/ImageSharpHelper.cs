@@ -47,19 +47,19 @@ public class ImageSharpHelper : ImageConversionHelper
         var encoder = DetermineImageEncoder(destinationFormat, quality);
 
 
-        using (var desktopImage = ImageSharpContainer.Load(sourceFile))
+        using (var image = ImageSharpContainer.Load(sourceFile))
         {
 
             switch (scaling)
             {
                 case ThumbnailScaling.Maximum:
-                    ScaleMaximum(desktopImage, width, height);
+                    ScaleMaximum(image, width, height);
                     break;
                 case ThumbnailScaling.CenterCropped:
-                    ScaleCropped(desktopImage, width, height, gravity);
+                    ScaleCropped(image, width, height, gravity);
                     break;
                 case ThumbnailScaling.Minimum:
-                    ScaleMinimum(desktopImage, width, height);
+                    ScaleMinimum(image, width, height);
                     break;
                 default:
                     throw new NotImplementedException($"Scaling {scaling} not implemented");
@@ -67,8 +67,8 @@ public class ImageSharpHelper : ImageConversionHelper
 
             // Stripped only after scaling, because AutoOrient inside the Scale methods reads the
             // orientation from this profile.
-            desktopImage.CurrentImage.Metadata.ExifProfile = null;
-            desktopImage.Save(destination, encoder);
+            image.CurrentImage.Metadata.ExifProfile = null;
+            image.Save(destination, encoder);
 
             return true;
         }
@@ -314,7 +314,7 @@ public class ImageSharpHelper : ImageConversionHelper
         var encoder = DetermineImageEncoder(destinationFormat, ImageQuality.High);
 
 
-        using (var desktopImage = ImageSharpContainer.Load(sourceFile))
+        using (var image = ImageSharpContainer.Load(sourceFile))
         {
             // Every CropSettings field must be set, because .Value on a null throws
             // InvalidOperationException.
@@ -322,12 +322,12 @@ public class ImageSharpHelper : ImageConversionHelper
 
 
 
-            desktopImage.CurrentImage.Mutate(c => c
+            image.CurrentImage.Mutate(c => c
                 .AutoOrient()
                 .Crop(crop));
 
-            desktopImage.CurrentImage.Metadata.ExifProfile = null;
-            desktopImage.Save(destination, encoder);
+            image.CurrentImage.Metadata.ExifProfile = null;
+            image.Save(destination, encoder);
 
             return true;
         }
