@@ -127,10 +127,9 @@ public class ImageSharpHelper : ImageConversionHelper
         var y = MathF.Round(image.Height / scale);
 
 
-        var crop = new SixLabors.ImageSharp.Rectangle();
         // Offsets are in resized-image coordinates. With the example above, Center gives X = 133.5 -
         // 100 = 33 and Y = 0. North and South keep X centred, and East and West keep Y centred.
-        crop = (gravity ?? ImageGravity.Center) switch
+        var crop = (gravity ?? ImageGravity.Center) switch
         {
             ImageGravity.North => new SixLabors.ImageSharp.Rectangle(){
                 X = (int)(x/2f - width.Value/2f),
@@ -139,14 +138,14 @@ public class ImageSharpHelper : ImageConversionHelper
                 Height = (int)height
             },
             ImageGravity.East => new SixLabors.ImageSharp.Rectangle(){
-                X = (int)(x - (float?)width ?? 0),
+                X = (int)(x - width.Value),
                 Y = (int)(y/2f - height.Value/2f),
                 Width = (int)width,
                 Height = (int)height
             },
             ImageGravity.South => new SixLabors.ImageSharp.Rectangle(){
                 X = (int)(x/2f - width.Value/2f),
-                Y = (int)(y - (float?)height ?? 0 ),
+                Y = (int)(y - height.Value),
                 Width = (int)width,
                 Height = (int)height
             },
